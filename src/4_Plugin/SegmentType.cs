@@ -1,0 +1,8 @@
+namespace CalviNix.HexByPanelSize
+{
+    public enum SegmentType
+    {
+        Fill,
+        Gap
+    }
+}
