@@ -1,4 +1,5 @@
 // Stand-in for GH_IO (Grasshopper's serialization library): own managed code, only the members that CalviNix calls.
+using System.Collections.Generic;
 using GH_IO.Types;
 
 namespace GH_IO.Serialization
@@ -17,6 +18,29 @@ namespace GH_IO.Serialization
         int GetInt32(string itemName);
         double GetDouble(string itemName);
         GH_Plane GetPlane(string itemName);
+    }
+
+    // Хранит записанные значения в памяти по имени, как фрагмент документа Grasshopper
+    public class GH_Chunk : GH_IWriter, GH_IReader
+    {
+        private readonly Dictionary<string, object> items = new Dictionary<string, object>();
+
+        public GH_Chunk(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+
+        public void SetBoolean(string itemName, bool itemValue) => items[itemName] = itemValue;
+        public void SetInt32(string itemName, int itemValue) => items[itemName] = itemValue;
+        public void SetDouble(string itemName, double itemValue) => items[itemName] = itemValue;
+        public void SetPlane(string itemName, GH_Plane itemValue) => items[itemName] = itemValue;
+
+        public bool GetBoolean(string itemName) => (bool)items[itemName];
+        public int GetInt32(string itemName) => (int)items[itemName];
+        public double GetDouble(string itemName) => (double)items[itemName];
+        public GH_Plane GetPlane(string itemName) => (GH_Plane)items[itemName];
     }
 }
 
