@@ -27,10 +27,7 @@ namespace GH_IO.Serialization
 
         public GH_Chunk(string name)
         {
-            Name = name;
         }
-
-        public string Name { get; }
 
         public void SetBoolean(string itemName, bool itemValue) => items[itemName] = itemValue;
         public void SetInt32(string itemName, int itemValue) => items[itemName] = itemValue;

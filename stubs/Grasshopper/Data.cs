@@ -61,7 +61,6 @@ namespace Grasshopper.Kernel.Types
 {
     public interface IGH_Goo
     {
-        bool IsValid { get; }
         IGH_Goo Duplicate();
     }
 

@@ -40,17 +40,9 @@ namespace Grasshopper.Kernel
         protected GH_DocumentObject(string name, string nickname, string description, string category, string subCategory)
         {
             Name = name;
-            NickName = nickname;
-            Description = description;
-            Category = category;
-            SubCategory = subCategory;
         }
 
         public string Name { get; }
-        public string NickName { get; }
-        public string Description { get; }
-        public string Category { get; }
-        public string SubCategory { get; }
 
         public abstract Guid ComponentGuid { get; }
 
@@ -67,10 +59,8 @@ namespace Grasshopper.Kernel
         protected GH_Param(string name, string nickname, string description, string category, string subcategory, GH_ParamAccess access)
             : base(name, nickname, description, category, subcategory)
         {
-            Access = access;
         }
 
-        public GH_ParamAccess Access { get; set; }
         public bool Optional { get; set; }
     }
 
