@@ -132,6 +132,11 @@ namespace CalviNix.Tests
                 Assert.Equal(1, p.Plane.ZAxis * plane.YAxis, 6);
                 Assert.Equal(1000, p.Height);
             });
+
+            // Без зазора между ячейками и без изображения ячейки полностью открыты: в меше панели остаются только края
+            var open = new HexByPanelSize.HexByPanelSize(boundary, 600, 400, 60, 4, 20, 10, 0, null);
+            Assert.Equal(hex.Panels[1][1].Holes.Count, open.Panels[1][1].Holes.Count);
+            Assert.InRange(open.Panels[1][1].Mesh.Faces.Count, 1, hex.Panels[1][1].Mesh.Faces.Count - 6 * hex.Panels[1][1].Holes.Count);
         }
     }
 }

@@ -78,6 +78,10 @@ namespace CalviNix.HexByPanelSize
             {
                 Mesh = ConstructTypicalHexMesh(outerGeo.Take(6).ToList(), innerGeo.Take(6).ToList());
             }
+            else
+            {
+                Mesh = new Mesh(); // Ячейка полностью открыта
+            }
         }
         private Mesh ConstructTypicalHexMesh(List<Point3d> ePoints, List<Point3d> iPoints)
         {
