@@ -21,7 +21,7 @@ namespace CalviNix.HexByPanelSize
 
         public Panel(Rectangle3d boundary, ParamIntervals intervals, double hStep, double minCut, double offset, double gapBetweenCells, ImageCache image)
         {
-            double cosValueOfAngle = Math.Cos(0.5235987755982988); // Cos(30°)
+            double cosValueOfAngle = Math.Cos(Math.PI / 6); // Cos(30°)
 
             double heightStep = hStep / cosValueOfAngle / 2;
             var vStep = heightStep;
